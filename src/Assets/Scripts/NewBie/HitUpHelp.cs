@@ -1,0 +1,362 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+using System.Linq;
+using System;
+
+
+public class HitUpHelp : MonoBehaviour
+{
+    public int boardHNum = 5;
+    public int boardVNum = 2;
+    public Transform board;
+    public GameObject block;
+
+    public List<int> demoBlockVal;
+    List<int> demoBlockValCache;
+
+    float boardWidth, boardHeight, blockWidth, blockSpace;
+
+    List<Vector3> blockPoses;
+    List<Vector3> blockSpawners;
+
+    List<Block> blocks;
+    public float audioVolume = 0.5f;
+
+    bool canClick;
+    int numNeedToMove;
+    int comboNum;
+    int comboGameOver;
+    public GameObject finger;
+    public static HitUpHelp instance;
+    int clickCount;
+
+    private void Awake()
+    {
+        if (instance == null)
+        {
+            instance = this;
+        }
+        canClick = false;
+        blockPoses = new List<Vector3>();
+        blockSpawners = new List<Vector3>();
+        blocks = new List<Block>();
+        numNeedToMove = 0;
+        demoBlockValCache = new List<int>();
+        Debug.Log("renew demoBlockValCache");
+        Init();
+    }
+
+    private void Start()
+    {
+        ReNew();
+    }
+
+    private void Update()
+    {
+    }
+    void Init()
+    {
+        blockPoses.Clear();
+        blockSpawners.Clear();
+
+        RectTransform boardRect = board.GetComponent<RectTransform>();
+        RectTransform blockRect = block.GetComponent<RectTransform>();
+        boardWidth = boardRect.rect.size.x;
+        boardHeight = boardRect.rect.size.y;
+        blockWidth = blockRect.rect.size.x;
+        blockSpace = (boardWidth - blockWidth * boardHNum) / (boardHNum + 1);
+
+        for (int iy = 0; iy < boardVNum; iy++)
+        {
+            for (int ix = 0; ix < boardHNum; ix++)
+            {
+                blockPoses.Add(new Vector3(
+                    (float)(blockSpace + blockWidth / 2.0f + (blockSpace + blockWidth) * ix - boardWidth / 2.0f),
+                    (float)(blockSpace + blockWidth / 2.0f + (blockSpace + blockWidth) * iy - boardHeight / 2.0f),
+                    0f));
+            }
+        }
+
+        for (int i = 0; i < boardHNum; i++)
+        {
+            blockSpawners.Add(new Vector3(blockPoses[i].x, blockPoses[boardHNum * (boardVNum - 1)].y + blockWidth, 0f));
+        }
+    }
+
+    public void ReNew()
+    {
+        demoBlockValCache.Clear();
+        for (int i = 0; i < demoBlockVal.Count; i++)
+        {
+            demoBlockValCache.Add(demoBlockVal[i]);
+        }
+
+        foreach (Block blk in blocks)
+        {
+            if (blk != null)
+            {
+                UnityEngine.Object.Destroy(blk.gameObject);
+            }
+        }
+        blocks.Clear();
+
+        for (int iy = 0; iy < boardVNum; iy++)
+        {
+            for (int ix = 0; ix < boardHNum; ix++)
+            {
+                GameObject blk = UnityEngine.Object.Instantiate(block, board);
+                blk.tag = "BlockHelp";
+                blk.GetComponent<Block>().moveTime = 1f;
+                blk.GetComponent<Button>().enabled = true;
+                blk.GetComponent<Block>().isHelp = true;
+                int idx = ix + iy * boardHNum;
+                blk.transform.localPosition = blockPoses[idx];
+
+                blocks.Add(blk.GetComponent<Block>());
+                blocks[idx].Init(idx, GetNewBlockValue());
+            }
+        }
+
+        Invoke("TimerCallCanClick",0.1f);
+    }
+
+    void TimerCallCanClick()
+    {
+        finger.SetActive(true);
+        canClick = true;
+        Debug.Log("clickenbale");
+    }
+
+
+    int GetNewBlockValue()
+    {
+        int newval = 0;
+        if (demoBlockValCache.Count > 0)
+        {
+            newval = demoBlockValCache[0];
+            demoBlockValCache.RemoveAt(0);
+        }
+
+        return newval;
+    }
+
+    public void OnBlockHit(int bidx, int bval)
+    {
+        Debug.Log("OnBlockHithelp");
+        Debug.Log("clickenbale"+ canClick);
+        if (!canClick) return;
+
+        canClick = false;
+        finger.SetActive(false);
+        comboNum = 0;
+        SoundController.instance.PlayOther(SoundController.Others.hitfirst,1);
+
+
+        int len = boardHNum * boardVNum;
+        bool[] mark = new bool[len];
+        for (int i = 0; i < len; ++i)
+        {
+            mark[i] = false;
+        }
+
+        List<Block> blks = new List<Block>();
+        CleanBlock(bidx, bidx, bval + 1, mark, blks);
+
+        if (blks.Count > 2)
+        {
+            Debug.Log("OnBlockHithelp");
+            blocks[bidx].RenderLayerUp();
+            blocks[bidx].BlockValUp();
+            numNeedToMove = blks.Count - 1;
+            Invoke("TimerDoDel",1f);
+            foreach (Block value in blks)
+            {
+                if (bidx != value.blockIdx)
+                {
+                    value.DoDel(bidx, OnDoDelBlockEnd);
+                    HelpController.instance.canOprate = false;
+                }
+            }
+        }
+        else
+        {
+            Debug.Log("OnBlockHithelpcanclick");
+            canClick = true;
+            finger.SetActive(true);
+        }
+    }
+
+    void CleanBlock(int bidx, int lastidx, int bval, bool[] bs, List<Block> blks)
+    {
+        if (bs[bidx] == true) return;
+        if (blocks[bidx] == null) return;
+        if (blocks[bidx].blockValue != bval && lastidx != bidx) return;
+
+        blks.Add(blocks[bidx]);
+
+        blocks[bidx].movePath.Clear();
+        if (lastidx != bidx) blocks[bidx].movePath.AddRange(blocks[lastidx].movePath);
+        blocks[bidx].movePath.Add(blocks[bidx].transform.position);
+
+        bs[bidx] = true;
+
+        int idxH, idxV;
+        idxH = bidx % boardHNum;
+        idxV = bidx / boardHNum;
+        if (idxH - 1 >= 0)
+        {
+            CleanBlock(idxH - 1 + idxV * boardHNum, bidx, bval, bs, blks);
+        }
+        if (idxH + 1 < boardHNum)
+        {
+            CleanBlock(idxH + 1 + idxV * boardHNum, bidx, bval, bs, blks);
+        }
+        if (idxV - 1 >= 0)
+        {
+            CleanBlock((idxH) + (idxV - 1) * boardHNum, bidx, bval, bs, blks);
+        }
+        if (idxV + 1 < boardVNum)
+        {
+            CleanBlock((idxH) + (idxV + 1) * boardHNum, bidx, bval, bs, blks);
+        }
+    }
+
+    public void OnDoDelBlockEnd(int coreidx, int bidx)
+    {
+        numNeedToMove--;
+        UnityEngine.Object.Destroy(blocks[bidx].gameObject);
+        blocks[bidx] = null;
+
+        if (numNeedToMove >= 1) return;
+
+        blocks[coreidx].BlockValUp();
+        blocks[coreidx].RenderLayerDown();
+        comboNum++;
+        TidyBoard();
+    }
+
+    void TidyBoard()
+    {
+        List<int> spaceIdx = new List<int>();
+        numNeedToMove = 0;
+
+        for (int vidx = 0; vidx < boardHNum; vidx++)
+        {
+            spaceIdx.Clear();
+            for (int vvidx = 0; vvidx < boardVNum; vvidx++)
+            {
+                int bidx = vidx + vvidx * boardHNum;
+                if (blocks[bidx] == null) spaceIdx.Add(bidx);
+                else
+                {
+                    if (spaceIdx.Count > 0)
+                    {
+                        blocks[bidx].movePath.Clear();
+                        blocks[bidx].movePath.Add(board.TransformPoint(blockPoses[spaceIdx[0]]));
+                        blocks[bidx].TidyMove(OnTidyEnd);
+                        blocks[bidx].Init(spaceIdx[0]);
+
+                        blocks[spaceIdx[0]] = blocks[bidx];
+                        blocks[bidx] = null;
+
+                        spaceIdx.RemoveAt(0);
+                        spaceIdx.Add(bidx);
+
+                        numNeedToMove++;
+                    }
+                }
+            }
+
+            for (int i = 0; i < spaceIdx.Count; i++)
+            {
+                GameObject blk = UnityEngine.Object.Instantiate(block, board);
+                blk.GetComponent<Block>().moveTime = 1f;
+                int idx = spaceIdx[i];
+                blk.transform.localPosition = blockSpawners[vidx];
+                blocks[idx] = blk.GetComponent<Block>();
+                blocks[idx].Init(idx, GetNewBlockValue());
+                blocks[idx].movePath.Clear();
+                blocks[idx].movePath.Add(board.TransformPoint(blockPoses[spaceIdx[i]]));
+                blocks[idx].TidyMove(OnTidyEnd);
+
+                numNeedToMove++;
+            }
+        }
+    }
+    public void OnTidyEnd(int coreidx, int bidx)
+    {
+        numNeedToMove--;
+        if (numNeedToMove >= 1) return;
+        AutoCheck();
+        HelpController.instance.canOprate = true;
+        clickCount++;
+        Debug.Log("clickCount:========="+clickCount);
+        if (clickCount>=2)
+        {
+            okObj.SetActive(true);
+        }
+
+    }
+
+    void AutoCheck()
+    {
+        for (int i = 0; i < blocks.Count; i++)
+        {
+            int len = boardHNum * boardVNum;
+            bool[] mark = new bool[len];
+            for (int j = 0; j < len; ++j)
+            {
+                mark[j] = false;
+            }
+
+            List<Block> blks = new List<Block>();
+            int ix = blocks[i].blockIdx;
+            int iv = blocks[i].blockValue;
+            CleanBlock(ix, ix, iv, mark, blks);
+
+            if (blks.Count > 2)
+            {
+                blocks[ix].RenderLayerUp();
+                numNeedToMove = blks.Count - 1;
+                foreach (Block value in blks)
+                {
+                    if (ix != value.blockIdx)
+                    {
+                        value.DoDel(ix, OnDoDelBlockEnd);
+                    }
+                }
+
+                return;
+            }
+        }
+
+        Debug.Log("demoBlockValCache.Count:" + demoBlockValCache.Count);
+        if (demoBlockValCache.Count == 0)
+        {
+            //helpend
+
+            canClick = false;
+
+        }
+        else
+        {
+            canClick = true;
+            finger.SetActive(true);
+        }
+  
+    }
+    public GameObject okObj;
+
+
+
+    void PlayClearBlkSnd(int idx)
+    {
+        SoundController.instance.PlayCombo(idx,1f);
+
+    }
+
+
+
+}
