@@ -541,7 +541,6 @@ public class HitUp : MonoBehaviour
 						return;
 					}
 
-					SetScore (score + curVal * Blks.Count * 10);
 					gameoverIdxCache.Remove (curVal);
 					DoGameOverAddScores ();
 				});
@@ -1002,6 +1001,14 @@ public class HitUp : MonoBehaviour
 		SoundController.instance.PlayOther (SoundController.Others.sndBtnUp);
 		
 		this.Invoke ("OnDoGameContinue", 0.1f);
+	}
+
+	void OnDoGameContinue ()
+	{
+		GameController.instance.ContinueDlg.SetActive (false);
+		pauseUI.SetActive (false);
+		showHelpUI = false;
+		SetClickEnable ();
 	}
 
 	public void OnHomeUI ()

@@ -48,6 +48,7 @@ public class FileController : MonoBehaviour
         lansTxtList = new List<LanText>();
         LoadConditions();
         LoadLevelConfigJson();
+        lansTxtList = LoadJsonData.JsonToObj<LanText>(textpath + "/" + text);
     }
 
     void Start()

@@ -14,7 +14,7 @@ public class GameController : MonoBehaviour
 
     public Text scoreTv;
 
-    public static bool isSoundPlay;
+    public static bool isSoundPlay = true;
 
     public GameObject GameTable;
     public GameObject GameOverUI;
@@ -134,6 +134,7 @@ public class GameController : MonoBehaviour
             HitUp.instance.GoAnim();
         }
         SoundController.instance.PlayOther(SoundController.Others.Cancel, 1);
+        HitUp.instance.showHelpUI = false;
         HitUp.instance.SetTimerClickTrue();
     }
 

@@ -858,8 +858,8 @@ public class LevelHitUp : MonoBehaviour
         }
         else
         {
-            UpdateCrown();
             IsCombo = false;
+            UpdateCrown();
             Debug.Log("IsCombo:" + IsCombo);
             PropController.instance.UnlockProp();
             config.instance.isWinState(blocks, boardSize, score, totalCombo, comboValCount, bestBlockValue);

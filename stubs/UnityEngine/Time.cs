@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine (UnityEngine): Time and Input, both set by the Host's frames.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float deltaTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static float time { get; internal set; }
+        public static float timeScale { get; set; } = 1;
+        public static int frameCount { get; internal set; }
+    }
+
+    public static class Input
+    {
+        internal static bool down, up;
+        public static Vector3 mousePosition { get; internal set; }
+        public static bool GetMouseButtonDown(int button) => button == 0 && down;
+        public static bool GetMouseButtonUp(int button) => button == 0 && up;
+    }
+}
