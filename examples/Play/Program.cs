@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using static Player;
 
 // Starts the game at "home" and plays a short seeded session through taps and clicks, printing the screen after each step.
 public static class Program
@@ -47,7 +48,8 @@ public static class Program
         Click("OnGameStart", 1);
         Show("classic again: restored, continue dialog");
         Click("OnGameContinue", 0.5f);
-        Show("continued");
+        Tap(Merge());
+        Show("continued, a tap");
 
         Click("ShowMemu", 0.5f);
         Click("OnHomeUI", 1);
@@ -61,7 +63,6 @@ public static class Program
         {
             int idx = Merge();
             Tap(idx < 0 ? 0 : idx);
-            Host.Run(2.5f);
             Show("level 1: tap at block " + idx);
         }
     }
@@ -72,59 +73,6 @@ public static class Program
     {
         if (!Host.Click(b)) Console.WriteLine("(button " + b.name + " does not answer)");
         Host.Run(seconds);
-    }
-
-    // ---- the board on screen: the classic one or the level's
-    static Transform BoardT => HitUp.instance ? HitUp.instance.board : LevelHitUp.instance ? LevelHitUp.instance.board : null;
-    static Transform HpBar => HitUp.instance ? HitUp.instance.hpBar : LevelHitUp.instance ? LevelHitUp.instance.hpBar : null;
-
-    static List<Block> Blocks(Transform board = null) =>
-        (board ?? BoardT).GetComponentsInChildren<Block>().OrderBy(b => b.blockIdx).ToList();
-
-    static void Tap(int idx)
-    {
-        Host.Tap(Blocks()[idx].transform.position);
-        Host.Run(3);
-    }
-
-    static void TapHelpBlock(int idx)
-    {
-        Click(Blocks(HitUpHelp.instance.board)[idx].GetComponent<Button>(), 3);
-    }
-
-    // A block whose tap merges (its value + 1 is shared by two or more connected neighbours), or -1.
-    static int Merge()
-    {
-        var v = Blocks().Select(b => b.blockValue).ToArray();
-        int n = (int)Math.Round(Math.Sqrt(v.Length));
-        for (int i = 0; i < v.Length; i++)
-        {
-            var seen = new HashSet<int> { i };
-            var todo = new Stack<int>(new[] { i });
-            while (todo.Count > 0)
-            {
-                int j = todo.Pop();
-                foreach (int k in new[] { j % n > 0 ? j - 1 : -1, j % n < n - 1 ? j + 1 : -1, j - n, j + n })
-                    if (k >= 0 && k < v.Length && v[k] == v[i] + 1 && seen.Add(k)) todo.Push(k);
-            }
-            if (seen.Count >= 3) return i;
-        }
-        return -1;
-    }
-
-    static int NoMerge()
-    {
-        int m = Merge();
-        return Enumerable.Range(0, Blocks().Count).First(i => i != m && !MergesAt(i));
-    }
-
-    static bool MergesAt(int i)
-    {
-        var v = Blocks().Select(b => b.blockValue).ToArray();
-        int n = 5, c = 0;
-        foreach (int k in new[] { i % n > 0 ? i - 1 : -1, i % n < n - 1 ? i + 1 : -1, i - n, i + n })
-            if (k >= 0 && k < v.Length && v[k] == v[i] + 1) c++;
-        return c > 0;
     }
 
     static void Show(string step)
@@ -150,7 +98,8 @@ public static class Program
         foreach (var d in Scenes.Dialogs.Where(d => d && d.activeInHierarchy))
         {
             var texts = d.GetComponentsInChildren<Text>().Select(t => t.text).Where(s => s != "");
-            var buttons = d.GetComponentsInChildren<Button>().Where(b => b.interactable).Select(b => b.name);
+            var buttons = d.GetComponentsInChildren<Button>().Where(b => b.interactable && !b.name.EndsWith("(Clone)")).Select(b => b.name);
+            if (!texts.Any() && !buttons.Any()) continue;
             Console.WriteLine($"   [{d.name}] {string.Join(" | ", texts)}" + (buttons.Any() ? "  buttons: " + string.Join(", ", buttons) : ""));
         }
     }

@@ -12,7 +12,6 @@ public static class Scenes
     public static readonly Dictionary<string, Button> Buttons = new Dictionary<string, Button>();
     // The dialogs and panels of the loaded scene, for the host to show when open.
     public static readonly List<GameObject> Dialogs = new List<GameObject>();
-    public static GameObject BlockPrefab, HelpPrefab;
 
     public static void Register()
     {
@@ -97,6 +96,7 @@ public static class Scenes
             Add<BgIAPController>("BgIAPController");
         }
         var gm = Add<GameManager>("GameManager");
+        Dialogs.Add(gm.gameObject);
         var t = gm.transform;
         gm.removeAd = Add<Image>("removeAd", t);
         Bind(gm.removeAd.gameObject, "RemoveAd", gm.RemoveAd);
@@ -120,15 +120,16 @@ public static class Scenes
     }
 
     // ---------------------------------------------------------------- prefabs
-    static GameObject Block()
+    // tag "Block" for the main board; the tutorial boards' own prefabs are tagged "BlockHelp"/"BlockProp" (their refills too)
+    static GameObject Block(string tag = "Block")
     {
-        var b = Go("Block");
-        b.tag = "Block";
+        var b = Go(tag);
+        b.tag = tag;
         b.AddComponent<Block>();
         b.AddComponent<Button>();
         b.AddComponent<BoxCollider2D>();
         Host.MarkAsset(b);
-        return BlockPrefab = b;
+        return b;
     }
 
     static GameObject Prefab<T>(string name) where T : Component
@@ -217,6 +218,7 @@ public static class Scenes
         Btn("OnSndBtnClick", gc.memuObj.transform, gc.OnSndBtnClick);
         Btn("ShowResetDlog", gc.memuObj.transform, gc.ShowResetDlog);
         gc.ContinueDlg = Dialog("ContinueDlg");
+        Add<Text>("title", gc.ContinueDlg.transform).text = "Continue the last game?";
         Btn("OnGameContinue", gc.ContinueDlg.transform, hu.OnGameContinue);
 
         // records and pause: the pause panel sits in the records layer, which it shows and hides
@@ -230,18 +232,18 @@ public static class Scenes
         Bind(ge.boxInitPoi.gameObject, "ShowTreBox", ge.Reset, () => pc.ShowTreBox(4));
 
         // the tutorial dialog: a demo board of 5 x 2 that merges twice, then OK
-        var help = HelpPrefab = Go("HelpUI");
+        var help = Go("HelpUI");
         var dlg = Go("HelpUIDlg", help.transform);
         dlg.AddComponent<HelpController>();
         var hh = dlg.AddComponent<HitUpHelp>();
         hh.board = Go("helpBoard", dlg.transform, true, 600, 250).transform;
-        hh.block = block;
+        hh.block = Block("BlockHelp");
         hh.demoBlockVal = new List<int> { 1, 2, 2, 4, 5, 3, 4, 3, 2, 1, 2, 5, 1, 2 };
         hh.okObj = Go("OK", dlg.transform, false);
         Bind(hh.okObj, null, gc.helpCloseClick);
         var hp = dlg.AddComponent<HitUpProp>();
         hp.board = Go("propBoard", dlg.transform, true, 250, 250, 0, -400).transform;
-        hp.block = block;
+        hp.block = Block("BlockProp");
         hp.demoBlockVal = new List<int> { 3, 2, 2, 1 };
         Host.MarkAsset(help);
         gc.singlehelpObj = help;
@@ -318,9 +320,11 @@ public static class Scenes
         Dialogs.Add(cf.gameObject);
 
         var od = lg.gameOverDlg = Dialog("LevelGameOverDlg").AddComponent<LevelGameOverDlg>();
-        TextsUnder(od, od.transform);
         od.nextObj = Btn("NextLevel", od.transform, lg.NextLevel).gameObject;
         od.reStartObj = Btn("RestartLevel", od.transform, lg.RestartLevel).gameObject;
         od.returnBtn = Btn("OnHomeUI", od.transform, lh.OnHomeUI).gameObject;
+        od.nextTxt = Add<Text>("nextTxt", od.nextObj.transform);
+        od.reStartTxt = Add<Text>("reStartTxt", od.reStartObj.transform);
+        TextsUnder(od, od.transform);
     }
 }

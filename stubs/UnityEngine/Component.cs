@@ -13,7 +13,6 @@ namespace UnityEngine
         public Transform transform => go?.transform;
         public override string name { get => go?.name; set => go.name = value; }
         public string tag { get => go.tag; set => go.tag = value; }
-        public bool CompareTag(string t) => go.tag == t;
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
@@ -24,7 +23,6 @@ namespace UnityEngine
     {
         internal bool on = true;
         public bool enabled { get => on; set { if (on == value) return; on = value; if (go != null && this is MonoBehaviour m) m.Sync(); } }
-        public bool isActiveAndEnabled => on && go != null && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -54,8 +52,8 @@ namespace UnityEngine
         internal void Sync()
         {
             if (destroyed || Engine.Holding) return;
-            if (!awoken && Engine.Awake(go)) { awoken = true; Call("Awake"); }
-            bool want = awoken && on && !destroyed && Engine.Awake(go);
+            if (!awoken && Engine.InPlay(go)) { awoken = true; Call("Awake"); }
+            bool want = awoken && on && !destroyed && Engine.InPlay(go);
             if (want && !live) { live = true; Call("OnEnable"); }
             else if (!want && live) { live = false; Call("OnDisable"); }
             if (!go.activeInHierarchy) StopAllCoroutines();
@@ -68,7 +66,6 @@ namespace UnityEngine
         }
         public void CancelInvoke() => invokes.Clear();
         public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.name == methodName);
-        public bool IsInvoking(string methodName) => invokes.Exists(i => i.name == methodName);
 
         internal void RunInvokes()
         {
@@ -105,7 +102,5 @@ namespace UnityEngine
                 if (r.handle.done) routines.Remove(r);
             }
         }
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
         internal readonly List<Component> comps = new List<Component>();
         internal bool kept, asset, active = true;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)
@@ -18,14 +17,12 @@ namespace UnityEngine
             comps.Add(new RectTransform { go = this });
             Engine.Register(this);
         }
-        public GameObject(string name, params Type[] components) : this(name) { foreach (var t in components) AddComponent(t); }
 
         public Transform transform => (Transform)comps[0];
         public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.par == null || transform.par.go.activeInHierarchy);
         internal bool IsAsset => asset || (transform.par != null && transform.par.go.IsAsset);
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {

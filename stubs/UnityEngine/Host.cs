@@ -17,8 +17,7 @@ namespace UnityEngine
             Engine.all.Clear();
             Input.down = Input.up = false;
             Input.mousePosition = default;
-            Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0;
-            Time.timeScale = 1;
+            Time.time = Time.deltaTime = 0;
             Time.frameCount = 0;
         }
 
@@ -26,8 +25,7 @@ namespace UnityEngine
         public static void Frame(float deltaTime = 1f / 30)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = deltaTime;
-            Time.deltaTime = deltaTime * Time.timeScale;
+            Time.deltaTime = deltaTime;
             Time.time += Time.deltaTime;
             foreach (var m in Engine.Running()) if (!m.started && m.live && !m.destroyed) { m.started = true; m.Call("Start"); }
             foreach (var m in Engine.Running()) if (m.started && m.live && !m.destroyed) m.Call("Update");

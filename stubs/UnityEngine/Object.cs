@@ -28,7 +28,6 @@ namespace UnityEngine
             (T)Engine.Clone(original, parent, position, rotation);
 
         public static void Destroy(Object obj) => Engine.Destroy(obj);
-        public static void DestroyImmediate(Object obj) => Engine.Destroy(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {

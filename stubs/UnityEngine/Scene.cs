@@ -27,7 +27,7 @@ namespace UnityEngine
 
         internal static void Register(GameObject g) { all.Add(g); building?.Add(g); }
         internal static bool IsEngine(Type t) => t.Assembly == typeof(Object).Assembly;
-        internal static bool Awake(GameObject g) => !g.destroyed && g.activeInHierarchy && !g.IsAsset;
+        internal static bool InPlay(GameObject g) => !g.destroyed && g.activeInHierarchy && !g.IsAsset;
         internal static GameObject Go(Object o) => o as GameObject ?? (o as Component)?.go;
 
         internal static void RefreshTree(GameObject g)
@@ -41,8 +41,8 @@ namespace UnityEngine
         {
             var found = new List<Object>();
             foreach (var g in all)
-                if (Awake(g)) foreach (var c in g.comps) if (type.IsInstanceOfType(c)) found.Add(c);
-            if (type == typeof(GameObject)) found.AddRange(all.FindAll(Awake));
+                if (InPlay(g)) foreach (var c in g.comps) if (type.IsInstanceOfType(c)) found.Add(c);
+            if (type == typeof(GameObject)) found.AddRange(all.FindAll(InPlay));
             return found;
         }
 
@@ -50,7 +50,7 @@ namespace UnityEngine
         internal static List<MonoBehaviour> Running()
         {
             var list = new List<MonoBehaviour>();
-            foreach (var g in all) if (Awake(g)) foreach (var c in g.comps) if (c is MonoBehaviour m && m.live) list.Add(m);
+            foreach (var g in all) if (InPlay(g)) foreach (var c in g.comps) if (c is MonoBehaviour m && m.live) list.Add(m);
             return list;
         }
 
@@ -66,7 +66,7 @@ namespace UnityEngine
                 for (int i = 0; i < n; i++) foreach (var c in made[i].comps.ToArray()) Fill(c, made[i], 0);
             }
             finally { building = null; }
-            foreach (var g in made) if (!g.destroyed) foreach (var c in g.comps.ToArray()) if (c is MonoBehaviour m) m.Sync();
+            foreach (var g in all.ToArray()) if (!g.destroyed) foreach (var c in g.comps.ToArray()) if (c is MonoBehaviour m) m.Sync();
         }
 
         // Serialized fields as Unity's serializer sees them; engine types: all their own fields.
@@ -85,7 +85,8 @@ namespace UnityEngine
             t.IsPrimitive || t.IsEnum || t == typeof(string) || IsEngine(t) || typeof(Object).IsAssignableFrom(t) || Plain(t)
             || (t.IsArray && t.GetArrayRank() == 1 && Serializable(t.GetElementType()))
             || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0]));
-        static bool Plain(Type t) => t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && t.Assembly != typeof(object).Assembly;
+        static bool Plain(Type t) => t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false)
+            && !(t.Namespace ?? "").StartsWith("System") && !(t.Namespace ?? "").StartsWith("Newtonsoft");
         static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
 
         // Filling a scene: what the builder left null gets what Unity's scene file would hold.
@@ -139,10 +140,6 @@ namespace UnityEngine
             try
             {
                 root = CopyTree(src, map);
-                root.name = src.name + "(Clone)";
-                root.transform.Attach(parent, -1);
-                if (position.HasValue) root.transform.position = position.Value;
-                if (rotation.HasValue) root.transform.rotation = rotation.Value;
                 foreach (var pair in new List<KeyValuePair<object, object>>(map))
                 {
                     if (pair.Key is not Component from) continue;
@@ -150,6 +147,10 @@ namespace UnityEngine
                     foreach (var f in Fields(from.GetType())) f.SetValue(to, Copy(f.GetValue(from), map, 0));
                     if (from is Behaviour b) ((Behaviour)to).on = b.on;
                 }
+                root.name = src.name + "(Clone)";
+                root.transform.Attach(parent, -1);
+                if (position.HasValue) root.transform.position = position.Value;
+                if (rotation.HasValue) root.transform.rotation = rotation.Value;
             }
             finally { hold--; }
             RefreshTree(root);
@@ -157,7 +158,7 @@ namespace UnityEngine
         }
         static GameObject CopyTree(GameObject src, Dictionary<object, object> map)
         {
-            var g = new GameObject(src.name) { tag = src.tag, layer = src.layer, active = src.active };
+            var g = new GameObject(src.name) { tag = src.tag, active = src.active };
             map[src] = g;
             map[src.transform] = g.transform;
             for (int i = 1; i < src.comps.Count; i++)
@@ -190,7 +191,7 @@ namespace UnityEngine
                 return l;
             }
             if (t.IsValueType || !Plain(t) || depth > 8) return v;
-            var n = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+            var n = t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
             foreach (var f in Fields(t)) f.SetValue(n, Copy(f.GetValue(v), map, depth + 1));
             return n;
         }

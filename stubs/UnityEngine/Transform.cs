@@ -30,7 +30,6 @@ namespace UnityEngine
             if (p != null) p.children.Insert(index < 0 ? p.children.Count : index, this);
         }
 
-        public Transform root => par == null ? this : par.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
@@ -45,7 +44,6 @@ namespace UnityEngine
         }
         static Transform Make(Transform p, string n) { var t = new GameObject(n).transform; t.Attach(p, -1); return t; }
 
-        public int GetSiblingIndex() => par == null ? 0 : par.children.IndexOf(this);
         public void SetSiblingIndex(int index) { if (par != null) Attach(par, Math.Clamp(index, 0, par.children.Count - 1)); }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
@@ -70,7 +68,6 @@ namespace UnityEngine
             set { var p = par == null ? Quaternion.identity : par.rotation; localRotation = QMul(new Quaternion(-p.x, -p.y, -p.z, p.w), value); }
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         static Quaternion QMul(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y, a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
             a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x, a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
