@@ -100,7 +100,8 @@ public class LevelHelpDlg : MonoBehaviour
         scoreLmt.SetActive(false);
         blkLessColLmt.SetActive(false);
         blkLessNoColLmt.SetActive(false);
-        colTimeLmt.SetActive(false); noColTimeLmt.SetActive(false);
+        colTimeLmt.SetActive(false);
+        noColTimeLmt.SetActive(false);
 
         UpdatePropState();
 
