@@ -4,7 +4,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { if (Host.LogEnabled) System.Console.WriteLine(message); }
-        public static void LogWarning(object message) { if (Host.LogEnabled) System.Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { if (Host.LogEnabled) System.Console.Error.WriteLine("Error: " + message); }
     }
 }

@@ -23,9 +23,7 @@ namespace UnityEngine
     {
         public Color startColor = Color.white;
         public bool isPlaying;
-        public int playCount;
-        public void Play() { isPlaying = true; playCount++; }
-        public void Stop() => isPlaying = false;
+        public void Play() => isPlaying = true;
     }
 
     // Records the names of the clips it was asked to play.
