@@ -77,7 +77,7 @@ namespace UnityEngine
             list = new List<FieldInfo>();
             for (var t = type; t != null && t != typeof(object) && t != typeof(Object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (!f.IsNotSerialized && (IsEngine(type) || (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType))))
+                    if (!f.IsDefined(typeof(NonSerializedAttribute)) && (IsEngine(type) || (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType))))
                         list.Add(f);
             return fieldCache[type] = list;
         }
