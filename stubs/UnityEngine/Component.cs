@@ -64,8 +64,6 @@ namespace UnityEngine
             if (Method(GetType(), methodName) == null) Debug.LogError($"Trying to Invoke method: {GetType().Name}.{methodName} couldn't be called.");
             else invokes.Add((methodName, Time.time + time));
         }
-        public void CancelInvoke() => invokes.Clear();
-        public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.name == methodName);
 
         internal void RunInvokes()
         {
@@ -89,8 +87,6 @@ namespace UnityEngine
             r.Step();
             return r.handle;
         }
-        public void StopCoroutine(IEnumerator routine) { foreach (var r in routines.ToArray()) if (r.root == routine) Stop(r); }
-        public void StopCoroutine(Coroutine routine) { foreach (var r in routines.ToArray()) if (r.handle == routine) Stop(r); }
         public void StopAllCoroutines() { foreach (var r in routines.ToArray()) Stop(r); }
         void Stop(Routine r) { r.handle.done = true; routines.Remove(r); }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Object (fake null, Instantiate, Destroy, DontDestroyOnLoad, FindObjectOfType).
+// Stand-in for the Unity engine (UnityEngine): Object (fake null, Instantiate, Destroy, DontDestroyOnLoad, FindObjectsOfType).
 using System;
 using System.Collections.Generic;
 
@@ -37,8 +37,6 @@ namespace UnityEngine
             g.kept = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object FindObjectOfType(Type type) { foreach (var o in Engine.Live(type)) return o; return null; }
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.Live(typeof(T)).ConvertAll(o => (T)o).ToArray();
     }
 }

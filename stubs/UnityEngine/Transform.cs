@@ -31,7 +31,6 @@ namespace UnityEngine
         }
 
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         // The child of that name (a path "a/b" too); made when missing, standing in for the scene file's content.
