@@ -297,6 +297,23 @@ public class LevelTests : GameTest
         AssertEnd(false, "Block limit exceeded!");
     }
 
+    [Fact] // the last move (level 6, 6 moves) makes only the row: the end recorded during its chain comes after it
+    public void MovesRunOutDuringAChain_EndsAfterTheChain()
+    {
+        Open(6);
+        for (int n = 0; n < 5; n++)
+        {
+            Board(1, 3);
+            TapAt(2);                                  // 1 -> 2, no merge: a move
+        }
+        AssertPlaying();
+        Board(1, 3, (0, 4), (4, 5));
+        TapAt(2);                                      // the row 4, 5 alone, with the last move
+        Run(5);
+        AssertEnd(false, "Out of moves!");
+        Assert.Equal(1, tips.Count(t => t == "Out of moves!"));
+    }
+
     [Fact] // moves run out (level 1, 5 moves), then restart gives the preset board back
     public void MovesRunOut_Fails_ThenRestart()
     {

@@ -859,10 +859,13 @@ public class LevelHitUp : MonoBehaviour
         else
         {
             IsCombo = false;
+            bool recorded = finishGame; // an end that CompleteGame recorded during the chain
+            finishGame = false;
             UpdateCrown();
             Debug.Log("IsCombo:" + IsCombo);
             PropController.instance.UnlockProp();
             config.instance.isWinState(blocks, boardSize, score, totalCombo, comboValCount, bestBlockValue);
+            if (recorded && !finishGame) CompleteGame(winState, des);
             vipButton.GetComponent<Button>().interactable = true;
             menuBtn.GetComponent<Button>().interactable = true;
         }
