@@ -141,8 +141,14 @@ public class LevelTests : GameTest
         Assert.True(Shown("NextLevel"));
         Assert.Equal(2, MyUtils.GetLevelUnlockValue());
 
-        Click("NextLevel", 3);
+        Click("NextLevel", 0.5f);                    // the next level's help dialog, then its start
+        Assert.Equal("Level 2", LevelGameController.instance.levelHelpDlg.levelTv.text);
+        tips.Clear();
+        Click("LoadPlay", 0);
+        Run(6, () => LevelHitUp.instance.GetCanClick());
         Assert.Equal(2, FileController.instance.curLvlCfg.levelNum);
+        Assert.Equal(FileController.instance.curLvlCfg.describe, tips.First());
+        Assert.Contains("3", tips.First());
         Assert.Equal("Level2", config.instance.levelTv.text);
         Assert.Equal(0, LevelHitUp.instance.score);
         Assert.True(LevelHitUp.instance.GetCanClick());

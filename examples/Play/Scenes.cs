@@ -264,7 +264,13 @@ public static class Scenes
         lm.footer.preImg = Btn("PrePage", lm.footer.transform, lm.PrePage).GetComponent<Image>();
         lm.footer.nextImg = Btn("NextPage", lm.footer.transform, lm.NextPage).GetComponent<Image>();
 
-        var hd = lm.levelHelpDlg = Dialog("LevelHelpDlg").AddComponent<LevelHelpDlg>();
+        lm.levelHelpDlg = HelpDlg();
+    }
+
+    // The level's help dialog (goals, limits, boosters, start), on the map and, for the next level, in playlevel.
+    static LevelHelpDlg HelpDlg()
+    {
+        var hd = Dialog("LevelHelpDlg").AddComponent<LevelHelpDlg>();
         var t = hd.transform;
         hd.rowcombotvs = Items("row", t);
         hd.colcombotvs = Items("col", t);
@@ -286,6 +292,7 @@ public static class Scenes
         TextsUnder(pd, pd.transform);
         Btn("AddProp", pd.transform, hd.AddProp);
         Btn("CloseProp", pd.transform, pd.CloseProp);
+        return hd;
     }
 
     // ---------------------------------------------------------------- playlevel
@@ -326,5 +333,6 @@ public static class Scenes
         od.nextTxt = Add<Text>("nextTxt", od.nextObj.transform);
         od.reStartTxt = Add<Text>("reStartTxt", od.reStartObj.transform);
         TextsUnder(od, od.transform);
+        lg.levelHelpDlg = HelpDlg();
     }
 }

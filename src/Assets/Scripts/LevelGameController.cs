@@ -10,6 +10,7 @@ public class LevelGameController : MonoBehaviour
 
     public static LevelGameController instance;
     public LevelGameOverDlg gameOverDlg;
+    public LevelHelpDlg levelHelpDlg;   // the next level's goals and boosters, before it starts
 
     void Awake()
     {
@@ -34,7 +35,8 @@ public class LevelGameController : MonoBehaviour
     public void NextLevel()
     {
         LevelHitUp.instance.LoadNextLevelConfig();
-        RestartLevel();
+        levelHelpDlg.gameObject.SetActive(true);
+        levelHelpDlg.Init();
     }
 
     public void RestartLevel()
