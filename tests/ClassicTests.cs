@@ -128,9 +128,11 @@ public class ClassicTests : GameTest
     public void Props_ClickTwiceCancels_EachPropChangesTappedBlockOnce()
     {
         StartGame();
-        Board((0, 3), (2, 3));
+        Board((0, 3), (2, 3), (1, 1));
+        Assert.DoesNotContain(Blocks(), b => b.prop.gameObject.activeSelf || b.crownImg.gameObject.activeSelf);
         Click("PropClick", 0.2f);
         Assert.Equal(PropController.PropMode.Dec1Mode, Pc.curPMode);
+        Assert.Equal(Enumerable.Range(0, 25).Where(i => i != 1), Blocks().Where(b => b.prop.gameObject.activeSelf).Select(b => b.blockIdx));
         Click("PropClick", 0.2f);
         Assert.Equal(PropController.PropMode.Common, Pc.curPMode);
         Click("PropClick", 0.2f);
@@ -217,7 +219,7 @@ public class ClassicTests : GameTest
     }
 
     [Fact] // job 14
-    public void Pause_ShowsRecordsOfTheSaveFile_SecondCallCloses()
+    public void Pause_ShowsRecordsOfTheSaveFileAndThisGame_SecondCallCloses()
     {
         StartGame();
         Flat();
@@ -228,6 +230,8 @@ public class ClassicTests : GameTest
         Click("ShowMemu", 0.2f);
         Click("OnHomeUI");
         Click("OnGameStart");
+        ComboBoard();
+        Tap(0);                                     // a 5-combo record in this game
         Click("ShowPauseUI", 1);
         var sf = ScoreFunction.instance;
         Assert.True(Open(sf.pauseUI));
@@ -235,7 +239,7 @@ public class ClassicTests : GameTest
         Assert.Equal(best, sf.bestScoreText.text);
         Assert.Equal(best, sf.bestScoreTxt.text);
         Assert.Equal("40", sf.bestScoreBlkTxt.text);
-        Assert.Equal("0", sf.ComboTxt5.text);
+        Assert.Equal("1", sf.ComboTxt5.text);
         Assert.Equal(TextManager.instance.GetTxt("99001"), sf.bestScoreTv.text);
         Click("ClosePause", 1);
         Assert.False(Open(sf.pauseUI));

@@ -125,7 +125,9 @@ public static class Scenes
     {
         var b = Go(tag);
         b.tag = tag;
-        b.AddComponent<Block>();
+        var blk = b.AddComponent<Block>();
+        blk.prop = Add<Image>("prop", b.transform, false);         // the marks start hidden; the game shows them
+        blk.crownImg = Add<Image>("crownImg", b.transform, false);
         b.AddComponent<Button>();
         b.AddComponent<BoxCollider2D>();
         Host.MarkAsset(b);
@@ -225,6 +227,12 @@ public static class Scenes
         sf.pauseUI = hu.pauseUI = Dialog("Pause");
         sf.pauseUI.transform.SetParent(sf.transform, false);
         TextsUnder(sf, sf.pauseUI.transform);
+        // the records are the same objects for HitUp, which updates them during play
+        hu.bestScoreText = sf.bestScoreText; hu.bestScoreBlkVal = sf.bestScoreBlkVal; hu.bestScoreTxt = sf.bestScoreTxt; hu.bestScoreBlkTxt = sf.bestScoreBlkTxt;
+        hu.ComboTxt5 = sf.ComboTxt5; hu.ComboTxt10 = sf.ComboTxt10; hu.ComboTxt15 = sf.ComboTxt15; hu.ComboTxt20 = sf.ComboTxt20;
+        hu.bestScoreBlk = sf.bestScoreBlk = Add<Image>("bestScoreBlk", sf.transform);
+        hu.bestScoreBg = sf.bestScoreBg = Go("bestScoreBg", sf.transform);
+        hu.mask = sf.mask = Go("mask", sf.transform);
         Btn("ClosePause", sf.pauseUI.transform, sf.ShowPauseUI);
 
         ge.ShowBoxEnergy = 10;
@@ -316,6 +324,7 @@ public static class Scenes
         lh.scale = new GameObject[3];
         lh.flyScore = Prefab<FlyScore>("FlyScore");
         lh.animPfb = Prefab<ComboAnim>("ComboAnim");
+        lh.menuBtn = Btn("menuBtn", t, lh.OnHomeUI).gameObject;   // the level's way home
         lh.tipObj = Prefab<Tip>("Tip");
         lh.tipParent = Go("tips", t).transform;
         Dialogs.Add(lh.tipParent.gameObject);
