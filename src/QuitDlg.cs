@@ -13,6 +13,11 @@ public class QuitDlg : MonoBehaviour
         quitTipTxt.text = TextManager.instance.GetTxt("99062");
     }
 
+    public void QuitClick()
+    {
+        Application.Quit();
+    }
+
     // Start is called before the first frame update
     void Start()
     {

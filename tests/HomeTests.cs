@@ -130,12 +130,15 @@ public class HomeTests : GameTest
     public void QuitAndVipDialogs_ShowTheirTextsAndAnimations()
     {
         var quit = Dialog("QuitDlg");
-        quit.SetActive(true); // the back key
+        Host.Press(KeyCode.Escape);                 // the back key
         Host.Run(0.5f);
         var q = quit.GetComponent<QuitDlg>();
         Assert.Equal(new[] { "Do you really want to quit?", "Resume", "Quit" }, new[] { q.quitTipTxt.text, q.resumeTxt.text, q.quitTxt.text });
         Click("Resume");
         Assert.False(quit.activeSelf);
+        Host.Press(KeyCode.Escape);
+        Click("QuitClick");
+        Assert.True(Application.HasQuit);
 
         Click("Vip", 0.15f);
         var vip = Dialog("VipDlg");

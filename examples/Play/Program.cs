@@ -65,6 +65,13 @@ public static class Program
             Tap(idx < 0 ? 0 : idx);
             Show("level 1: tap at block " + idx);
         }
+
+        Click("OnHomeUI", 1);
+        Host.Press(KeyCode.Escape);
+        Host.Run(0.5f);
+        Show("home, the back key: quit dialog");
+        Click("QuitClick", 0.1f);
+        Console.WriteLine(Application.HasQuit ? "== Quit: the app ends" : "== (the app did not quit)");
     }
 
     static void Click(string key, float seconds) => Click(Scenes.Buttons[key], seconds);

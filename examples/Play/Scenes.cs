@@ -109,8 +109,8 @@ public static class Scenes
         Btn("OnGameMode", t, gm.OnGameMode);
         Btn("ShowScoreBoard", t, gm.ShowScoreBoard);
         Btn("RateUs", t, gm.RateUs);
-        var quit = Dialog("QuitDlg"); // the back key's dialog
-        quit.AddComponent<QuitDlg>();
+        var quit = gm.quitDlg = Dialog("QuitDlg"); // the back key's dialog
+        Btn("QuitClick", quit.transform, quit.AddComponent<QuitDlg>().QuitClick);
         Btn("Resume", quit.transform, () => quit.SetActive(false));
         var vip = Dialog("VipDlg");
         vip.AddComponent<VipDlg>();

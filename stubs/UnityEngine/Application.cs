@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Application (data folder and language the host can set, OpenURL recorded), SystemLanguage.
+// Stand-in for the Unity engine (UnityEngine): Application (data folder and language the host can set, OpenURL and Quit recorded), SystemLanguage.
 using System.Collections.Generic;
 using System.IO;
 
@@ -16,6 +16,9 @@ namespace UnityEngine
         // Every address passed to OpenURL, in order.
         public static readonly List<string> OpenedURLs = new List<string>();
         public static void OpenURL(string url) => OpenedURLs.Add(url);
+        // Whether the app was told to quit; nothing stops, the host reads it.
+        public static bool HasQuit { get; internal set; }
+        public static void Quit() => HasQuit = true;
         // The device language; the host may set it.
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
     }

@@ -17,6 +17,8 @@ namespace UnityEngine
             Engine.all.Clear();
             Input.down = Input.up = false;
             Input.mousePosition = default;
+            Input.key = null;
+            Application.HasQuit = false;
             Time.time = Time.deltaTime = 0;
             Time.frameCount = 0;
         }
@@ -54,6 +56,14 @@ namespace UnityEngine
                 Frame();
             }
             finally { Input.down = Input.up = false; }
+        }
+
+        // A key held down for one frame (Android's back key is KeyCode.Escape).
+        public static void Press(KeyCode key)
+        {
+            Input.key = key;
+            try { Frame(); }
+            finally { Input.key = null; }
         }
 
         public static bool Click(Button button)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Time and Input, both set by the Host's frames.
+// Stand-in for the Unity engine (UnityEngine): Time, Input and KeyCode, set by the Host's frames.
 namespace UnityEngine
 {
     public static class Time
@@ -14,5 +14,9 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
+        internal static KeyCode? key;
+        public static bool GetKeyDown(KeyCode k) => key == k;
     }
+
+    public enum KeyCode { Escape }
 }

@@ -17,6 +17,7 @@ public class GameManager : MonoBehaviour
     public GameObject moveObj6;
     public static GameManager instance;
     public GameObject PurNotesPanel;
+    public GameObject quitDlg;
     void Awake()
     {
         if(instance==null)
@@ -75,7 +76,10 @@ public class GameManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            quitDlg.SetActive(true);
+        }
     }
 
     public void OnGameStart()
