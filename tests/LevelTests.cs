@@ -25,10 +25,16 @@ public class LevelTests : GameTest
         Click("LoadLevel");
         Assert.True(Host.Click(Item(n).GetComponent<Button>()), "level " + n + " does not answer");
         Host.Run(0.5f);
+        LoadPlay();
+    }
+
+    // The help dialog's start button; runs until the board takes taps.
+    void LoadPlay()
+    {
         tips.Clear();
         Click("LoadPlay", 0);
         Run(6, () => LevelHitUp.instance.GetCanClick());
-        Assert.True(LevelHitUp.instance.GetCanClick(), "level " + n + " does not take taps");
+        Assert.True(LevelHitUp.instance.GetCanClick(), "level " + FileController.instance.curLvlCfg.levelNum + " does not take taps");
     }
 
     // Runs frames until `done` or the result dialog shows (at most `seconds`), noting the tips shown.
@@ -143,9 +149,7 @@ public class LevelTests : GameTest
 
         Click("NextLevel", 0.5f);                    // the next level's help dialog, then its start
         Assert.Equal("Level 2", LevelGameController.instance.levelHelpDlg.levelTv.text);
-        tips.Clear();
-        Click("LoadPlay", 0);
-        Run(6, () => LevelHitUp.instance.GetCanClick());
+        LoadPlay();
         Assert.Equal(2, FileController.instance.curLvlCfg.levelNum);
         Assert.Equal(FileController.instance.curLvlCfg.describe, tips.First());
         Assert.Contains("3", tips.First());
@@ -315,7 +319,6 @@ public class LevelTests : GameTest
         AssertPlaying();
         Board(1, 3, (0, 4), (4, 5));
         TapAt(2);                                      // the row 4, 5 alone, with the last move
-        Run(5);
         AssertEnd(false, "Out of moves!");
         Assert.Equal(1, tips.Count(t => t == "Out of moves!"));
     }
