@@ -194,7 +194,7 @@ public class LevelHelpDlg : MonoBehaviour
         }
         talColLmt.gameObject.SetActive(true);
         talnoColLmt.gameObject.SetActive(true);
-        helpDlgObj.GetComponent<RectTransform>().sizeDelta = new Vector2(helpDlgObj.GetComponent<RectTransform>().sizeDelta.x, commonHieght);
+        helpDlgObj.GetComponent<RectTransform>().sizeDelta = new Vector2(helpDlgObj.GetComponent<RectTransform>().sizeDelta.x, Mathf.Max(helpDlgObj.GetComponent<RectTransform>().sizeDelta.y, commonHieght));
         if (con.condi_type == 1)
         {
             tmLmt.text = con.time_total + "s";
@@ -442,6 +442,7 @@ public class LevelHelpDlg : MonoBehaviour
         SoundController.instance.PlayOther(SoundController.Others.Ok);
         UnityCallAndroid.instance.RewardVideoShow();
         UnityCallAndroid.instance.AnalyticsEvent("reward", "level_pregame", "ad_event");
+        UnityCallAndroid.instance.rewardHandler -= AddPropVal;
         UnityCallAndroid.instance.rewardHandler += AddPropVal;
     }
     private void AddPropVal(object s, System.EventArgs e)
@@ -450,6 +451,10 @@ public class LevelHelpDlg : MonoBehaviour
         UpdatePropState();
         UnityCallAndroid.instance.rewardHandler -= AddPropVal;
         propDlg.gameObject.SetActive(false);
+    }
+    private void OnDestroy()
+    {
+        UnityCallAndroid.instance.rewardHandler -= AddPropVal;
     }
 
 }

@@ -167,6 +167,9 @@ public class ClassicTests : GameTest
         Assert.True(ge.boxInitPoi.gameObject.activeSelf);
         Click("ShowTreBox", 1);
         Assert.True(Open(Pc.TreBoxDlg));
+        Pc.TreBoxDlg.GetComponent<TreBoxctol>().FixAnim();   // the box animation's event
+        Host.Frame();
+        Assert.True(Pc.TreBoxDlg.GetComponent<Animator>().enabled);
         Assert.Equal(0, ge.energyNum);
         Assert.False(Hu.GetCanClick());
         Click("WatchPropView", 1);
@@ -342,6 +345,7 @@ public class ClassicTests : GameTest
             Miss(left == "2" ? 5 : 1);
             Assert.True(Open(addPower));
             Assert.Equal(left, addPower.GetComponent<AddPower>().addPowerTxt.text);
+            if (left == "1") Click("WatchView", 0);       // tapped twice before the reward: one life
             Click("WatchView", 1);
             Assert.False(Open(addPower));
             Assert.Equal(1, Lives);

@@ -9,7 +9,8 @@ using Xunit;
 public class HomeTests : GameTest
 {
     static UnityCallAndroid Android => UnityCallAndroid.instance;
-    static AudioSource Audio => SoundController.instance.GetComponent<AudioSource>();
+    static AudioSource Audio => SoundController.instance.GetComponent<AudioSource>();   // the music
+    static AudioSource Effects => SoundController.instance.GetComponentsInChildren<AudioSource>()[1];
     static GameObject Dialog(string name) => Scenes.Dialogs.First(d => d && d.name == name);
 
     static void PlayUntilGameOver()
@@ -123,7 +124,7 @@ public class HomeTests : GameTest
         Click("RateUs");
         Assert.Equal(opened + 1, Application.OpenedURLs.Count);
         Assert.Equal("https://play.google.com/store/apps/details?id=com.example.number", Application.OpenedURLs.Last());
-        Assert.Equal("Ok", Audio.played.Last().name);
+        Assert.Equal("Ok", Effects.played.Last().name);
     }
 
     [Fact] // job 7
@@ -192,20 +193,20 @@ public class HomeTests : GameTest
     {
         SoundController.instance.UpdateSetting(false);
         Assert.False(Audio.isPlaying);
-        int played = Audio.played.Count;
+        int played = Audio.played.Count + Effects.played.Count;
         Click("RateUs");
         Click("RemoveAd");
         Click("CancelRemoveAd");
         SceneManager.LoadScene("home");
         Host.Run(1);
-        Assert.Equal(played, Audio.played.Count);
+        Assert.Equal(played, Audio.played.Count + Effects.played.Count);
         Assert.False(Audio.isPlaying);
 
         SoundController.instance.UpdateSetting(true);
         Assert.True(Audio.isPlaying);
         Assert.Equal("BgHome", Audio.played.Last().name);
         Click("RateUs");
-        Assert.Equal("Ok", Audio.played.Last().name);
+        Assert.Equal("Ok", Effects.played.Last().name);
     }
 
     [Fact] // job 18

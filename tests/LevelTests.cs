@@ -21,11 +21,17 @@ public class LevelTests : GameTest
     // Through the map, as a player: unlocked up to n, the level item, then "LoadPlay"; runs until the board takes taps.
     void Open(int n)
     {
+        ShowHelp(n);
+        LoadPlay();
+    }
+
+    // Unlocked up to n, the map, then the level item: its help dialog.
+    void ShowHelp(int n)
+    {
         MyUtils.SetLevelUnlockValue(n);
         Click("LoadLevel");
         Assert.True(Host.Click(Item(n).GetComponent<Button>()), "level " + n + " does not answer");
         Host.Run(0.5f);
-        LoadPlay();
     }
 
     // The help dialog's start button; runs until the board takes taps.
@@ -265,7 +271,10 @@ public class LevelTests : GameTest
     [Fact] // type 4 with a row: a column 3, 2, 1 from the top and a row 4, 5 (level 6)
     public void ColumnAndRowSequence_WinsWhenBothAreMet()
     {
-        Open(6);
+        ShowHelp(6);                                   // the dialog holds the 3 column and 2 row blocks, beside the time limit
+        var hd = Map.levelHelpDlg;
+        Assert.Equal(hd.fixHeight + hd.blkHeight * 5, hd.helpDlgObj.GetComponent<RectTransform>().sizeDelta.y);
+        LoadPlay();
         Board(1, 3, (20, 3), (15, 2), (10, 1));
         TapAt(4);                                      // the column alone
         AssertPlaying();

@@ -31,6 +31,7 @@ namespace DG.Tweening
             => F(target, () => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), endValue, duration);
         public static Tweener DOFade(this Text target, float endValue, float duration)
             => F(target, () => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), endValue, duration);
+        public static void DOKill(this Transform target) { foreach (var t in DOTween.tweens) if (t is Tweener tw && tw.target == target) tw.Kill(); }
     }
 
     public static class TweenSettingsExtensions

@@ -49,7 +49,7 @@ namespace DG.Tweening
     // Moves one value from the one read at its start to the end value.
     public class Tweener : Tween
     {
-        UnityEngine.Object target;
+        internal UnityEngine.Object target;
         Action startup;
         Action<float> apply;
 

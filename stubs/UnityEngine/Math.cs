@@ -67,6 +67,7 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static int Max(int a, int b) => a > b ? a : b;
+        public static float Max(float a, float b) => a > b ? a : b;
         public static int RoundToInt(float f) => (int)System.Math.Round(f);
     }
 

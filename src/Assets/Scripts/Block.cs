@@ -73,7 +73,7 @@ public class Block : MonoBehaviour
         transform.SetAsFirstSibling ();
     }
 
-    // back along movePath (own position ... core position), then callback (core, own index)
+    // back along movePath (core position ... own position), then callback (core, own index)
     public void DoDel (int coreIdx, Action<int, int> callback)
     {
         Sequence sq = DOTween.Sequence ();

@@ -71,6 +71,7 @@ public class FileController : MonoBehaviour
                 catch (Exception)
                 {
                     Debug.Log("======" + lcon_list_o[i].condi_01);
+                    lcon_list_o[i].winConds.Add(null);
                 }
 
             }

@@ -240,6 +240,7 @@ public class GameController : MonoBehaviour
         {
             UnityCallAndroid.instance.AnalyticsEvent("reward", "classic_revive", "ad_event");
             UnityCallAndroid.instance.RewardVideoShow();
+            UnityCallAndroid.instance.rewardHandler -= AddNewPower;
             UnityCallAndroid.instance.rewardHandler += AddNewPower;
         }
         }
@@ -255,6 +256,11 @@ public class GameController : MonoBehaviour
         HitUp.instance.addPower();
         UnityCallAndroid.instance.rewardHandler -= AddNewPower;
 
+    }
+
+    void OnDestroy()
+    {
+        UnityCallAndroid.instance.rewardHandler -= AddNewPower;
     }
 
     public void startGame()

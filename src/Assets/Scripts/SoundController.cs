@@ -14,6 +14,7 @@ public class SoundController : MonoBehaviour
     public AudioClip[] hitClips;
     public AudioClip readyClip;
     private AudioSource source;
+    private AudioSource effects; // apart from the music: its volume would scale every effect
     private bool sndEnable = true;
 
     void Awake()
@@ -28,6 +29,7 @@ public class SoundController : MonoBehaviour
             Destroy(this);
         }
         source = GetComponent<AudioSource>();
+        effects = gameObject.AddComponent<AudioSource>();
     }
 
     public void PlayOther(Others snd, float volume = 1) { Play(otherClips[(int)snd], volume); }
@@ -40,7 +42,7 @@ public class SoundController : MonoBehaviour
     void Play(AudioClip clip, float volume)
     {
         if (sndEnable)
-            source.PlayOneShot(clip, volume);
+            effects.PlayOneShot(clip, volume);
     }
 
     // The music keeps its clip while the sound is off and starts when it is turned on.

@@ -33,7 +33,7 @@ public class TreBoxctol : MonoBehaviour
     public Image adImg;
     private void Awake()
     {
-
+        animator = GetComponent<Animator>();
     }
 
     private void OnEnable()

@@ -216,8 +216,8 @@ public class config : MonoBehaviour
                 colLmt.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -260);
                 rowLmt.SetActive(true);
                 int row = nextCon.rowBlkNum.Count;
-                rowLmt.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(rowStartWidth + blkFixWidth * col + (boaderWidth) * (row + 1), rowLmt.transform.GetComponent<RectTransform>().sizeDelta.y);
-                rowLmt.transform.Find("rowblk").transform.GetComponent<RectTransform>().sizeDelta = new Vector2(blkFixWidth * col + (boaderWidth) * (col + 1), rowLmt.transform.GetComponent<RectTransform>().sizeDelta.y);
+                rowLmt.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(rowStartWidth + blkFixWidth * row + (boaderWidth) * (row + 1), rowLmt.transform.GetComponent<RectTransform>().sizeDelta.y);
+                rowLmt.transform.Find("rowblk").transform.GetComponent<RectTransform>().sizeDelta = new Vector2(blkFixWidth * row + (boaderWidth) * (row + 1), rowLmt.transform.GetComponent<RectTransform>().sizeDelta.y);
                 for (int j = 0; j < nextCon.rowBlkNum.Count; j++)
                 {
                     rowcombotvs[j].transform.parent.gameObject.SetActive(true);
@@ -586,6 +586,7 @@ public class config : MonoBehaviour
     public GameObject checkPfb;
     Transform checkParent;
     Vector3 checkPoi;
+    Queue<Vector3> checkPois = new Queue<Vector3>(); // checkPoi of each pending AddSuccess
 
     private void DetroyCheck()
     {
@@ -612,6 +613,7 @@ public class config : MonoBehaviour
 
     public void AddCheckSuccess(float delay)
     {
+        checkPois.Enqueue(checkPoi);
         Invoke("AddSuccess", delay);
     }
 
@@ -620,7 +622,7 @@ public class config : MonoBehaviour
         Debug.Log("AddCheckSuccess----------------");
         GameObject check = Instantiate(checkPfb, checkParent);
         check.transform.localScale = Vector3.one;
-        check.GetComponent<RectTransform>().anchoredPosition = checkPoi;
+        check.GetComponent<RectTransform>().anchoredPosition = checkPois.Dequeue();
         float fill = 0;
         DOTween.To(() => fill, x => fill = x, 1f, .8f).OnUpdate(() =>
         {

@@ -356,6 +356,7 @@ public class PropController : MonoBehaviour {
             BoxOpen();
         }
         else {
+            UnityCallAndroid.instance.rewardHandler -= GetPropReward;
             UnityCallAndroid.instance.rewardHandler += GetPropReward;
             UnityCallAndroid.instance.RewardVideoShow();
             UnityCallAndroid.instance.AnalyticsEvent("reward", "classic_openbox", "ad_event");
@@ -363,6 +364,10 @@ public class PropController : MonoBehaviour {
     }
     public void GetPropReward(object s, System.EventArgs e) {
         BoxOpen();
+        UnityCallAndroid.instance.rewardHandler -= GetPropReward;
+    }
+    void OnDestroy()
+    {
         UnityCallAndroid.instance.rewardHandler -= GetPropReward;
     }
     public void BoxOpen()

@@ -121,6 +121,7 @@ public class ScoreFunction : MonoBehaviour
         SoundController.instance.PlayOther(SoundController.Others.Ok, 1f);
         Debug.Log("showPauseUI" + showPauseUI);
         showPauseUI = !showPauseUI;
+        pauseUI.transform.DOKill();
         if(showPauseUI)
         {
             pauseUI.transform.parent.gameObject.SetActive(true);

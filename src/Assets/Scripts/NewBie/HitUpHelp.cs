@@ -290,7 +290,7 @@ public class HitUpHelp : MonoBehaviour
         numNeedToMove--;
         if (numNeedToMove >= 1) return;
         AutoCheck();
-        HelpController.instance.canOprate = true;
+        if (numNeedToMove < 1) HelpController.instance.canOprate = true;
         clickCount++;
         Debug.Log("clickCount:========="+clickCount);
         if (clickCount>=2)

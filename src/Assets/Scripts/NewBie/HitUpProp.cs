@@ -327,7 +327,7 @@ public class HitUpProp : MonoBehaviour
         numNeedToMove--;
         if (numNeedToMove >= 1) return;
         AutoCheck();
-        HelpController.instance.canOprate = true;
+        if (numNeedToMove < 1) HelpController.instance.canOprate = true;
     }
 
     void AutoCheck()
