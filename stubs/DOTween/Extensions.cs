@@ -47,14 +47,10 @@ namespace DG.Tweening
     {
         public static T Play<T>(this T t) where T : Tween => t; // tweens play from the moment they are made
 
-        // Stops the tween (null and dead tweens too); with `complete` a finite tween first goes to its end and calls OnComplete.
-        public static void Kill(this Tween t, bool complete = false)
+        // Stops the tween (null and dead tweens too).
+        public static void Kill(this Tween t)
         {
-            if (t == null || !t.alive) return;
-            bool finish = complete && t.loops >= 0;
-            if (finish) { t.delay = 0; t.Goto(float.PositiveInfinity); }
-            t.alive = false;
-            if (finish) t.onComplete?.Invoke();
+            if (t != null) t.alive = false;
         }
     }
 }

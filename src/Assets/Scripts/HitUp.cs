@@ -184,7 +184,7 @@ public class HitUp : MonoBehaviour
 		Debug.Log ("data:" + boardWidth + "blockwidth:" + blockWidth);
 		blockSpace = (boardWidth - blockWidth * boardSize) / (boardSize + 1);
 		for (int j = 0; j < boardSize; j++) {
-			referPoses.Add (new Vector3 ((float)((double)blockSpace + (double)blockWidth / 2 + ((double)blockSpace + (double)blockWidth) * j - (double)boardWidth / 2), -0, 0));
+			referPoses.Add (new Vector3 (blockSpace + blockWidth / 2 + (blockSpace + blockWidth) * j - boardWidth / 2, 0, 0));
 			hpPoses.Add (new Vector3 ((hpSpace + hpWidth) * j, 0, 0));
 		}
 		for (int i = 0; i < boardSize; i++) {
@@ -956,29 +956,23 @@ public class HitUp : MonoBehaviour
 	void UpdateBestScore ()
 	{
 		int val = 0;
-		Color32 Colo32 = new Color32 ((byte)255, (byte)255, (byte)255, (byte)255);
 		blocks.ForEach (item => {
 			if (item.blockValue <= val) {
 				return;
 			}
 			val = item.blockValue;
-			Colo32 = item.blockColor;
 		});
-		bool needUpdateList = false;
 		if (score > historyPureScore) {
 			historyPureScore = score;
-			needUpdateList = true;
 		}
 		if (val > historyPureBlock) {
 			historyPureBlock = val;
-			needUpdateList = true;
 		}
 
 		if (score > bestScore) {
 			bestScore = score;
 			bestScoreText.text = bestScore.ToString ();
 			isNewBestScore = true;
-			needUpdateList = true;
 		}
 
 		UpdateRecordList ();
@@ -1071,7 +1065,6 @@ public class HitUp : MonoBehaviour
 		}
 		for (int i = 0; i < blocks.Count; i++) {
 			blocks [i].prop.gameObject.SetActive (false);
-			float time = 0.1f;
 			blocks [i].s.Kill ();
 			blocks [i].transform.localRotation = Quaternion.Euler (0, 0, 0);
 			blocks [i].prop.gameObject.SetActive (false);
@@ -1136,9 +1129,9 @@ public class HitUp : MonoBehaviour
 				GameController.instance.ShowContiDlg ();
 			}
 
-			FlyScore[] _ = board.GetComponentsInChildren<FlyScore> ();
-			if (_ != null) {
-				foreach (var o in _) {
+			FlyScore[] flyScores = board.GetComponentsInChildren<FlyScore> ();
+			if (flyScores != null) {
+				foreach (var o in flyScores) {
 					UnityEngine.Object.Destroy (o.gameObject);
 				}
 			}
@@ -1158,7 +1151,6 @@ public class HitUp : MonoBehaviour
 	public void PlaySmashParticle (int bidx)
 	{
 		sp = Instantiate (smashP);
-		var local = new Vector3 ();
 		Vector3 suiPos = board.transform.TransformPoint (blockPoses [bidx]);
 		sp.transform.position = new Vector3 (suiPos.x, suiPos.y - blockWidth / 6 / 100, 89);
 		sp.transform.Find ("suikuai").GetComponent<ParticleSystem> ().startColor = blocks [bidx].blockColor;

@@ -70,7 +70,7 @@ public class LevelGameOverDlg : MonoBehaviour
             }
             reStartObj.SetActive(false);
             nextObj.GetComponent<Image>().color = new Color(nextObj.GetComponent<Image>().color.r, nextObj.GetComponent<Image>().color.g, nextObj.GetComponent<Image>().color.b, 0);
-            succTv.GetComponent<Text>().color = new Color(1, 1, 1, 0);
+            succTv.color = new Color(1, 1, 1, 0);
             levelSuccImg.sprite = Resources.Load<Sprite>("success/success" + levelNum);
             successBg.transform.localScale = Vector3.zero;
             levelFailImg.gameObject.SetActive(false);
@@ -81,7 +81,7 @@ public class LevelGameOverDlg : MonoBehaviour
             s.Append(light.transform.DOScale(Vector3.one,0.4f));
             s.Append(nextObj.GetComponent<Image>().DOFade(1,0.4f));
             s.Append(titleBg.gameObject.transform.DOScaleX(1, 0.4f));
-            s.Insert(0.8f,succTv.GetComponent<Text>().DOFade(1,0.4f));
+            s.Insert(0.8f,succTv.DOFade(1,0.4f));
             s.Append(returnBtn.GetComponent<Image>().DOFade(1, 0.4f));
             s.Play().OnComplete(()=> {
                 UnityCallAndroid.instance.RequestAdmob();
@@ -89,7 +89,7 @@ public class LevelGameOverDlg : MonoBehaviour
             });
 
             firworkObj = Instantiate(fireworksPS, transform);
-            firworkObj.GetComponent<Transform>().localScale = Vector3.one;
+            firworkObj.transform.localScale = Vector3.one;
             firworkObj.GetComponent<ParticleSystem>().Play();
 
             MyUtils.SetLevelUnlockValue(levelNum+1);
@@ -105,7 +105,7 @@ public class LevelGameOverDlg : MonoBehaviour
             nextObj.SetActive(false);
             reStartObj.SetActive(true);
             reStartObj.GetComponent<Image>().color = new Color(reStartObj.GetComponent<Image>().color.r, reStartObj.GetComponent<Image>().color.g, reStartObj.GetComponent<Image>().color.b, 0);
-            failTv.GetComponent<Text>().color = new Color(1, 1, 1, 0);
+            failTv.color = new Color(1, 1, 1, 0);
             titleBg.gameObject.transform.localScale = new Vector3(0, 1, 1);
             levelFailImg.transform.localScale = Vector3.zero;
             levelFailImg.sprite = Resources.Load<Sprite>("fail/fail" + levelNum);
@@ -114,7 +114,7 @@ public class LevelGameOverDlg : MonoBehaviour
             s.Insert(0, levelFailImg.transform.DOScale(1, 0.4f).SetEase(Ease.OutElastic));
             s.Append(titleBg.gameObject.transform.DOScaleX(1, 0.3f));
             s.Append(reStartObj.GetComponent<Image>().DOFade(1, 0.3f));
-            s.Insert(0.6f, failTv.GetComponent<Text>().DOFade(1, 0.3f));
+            s.Insert(0.6f, failTv.DOFade(1, 0.3f));
             s.Append(returnBtn.GetComponent<Image>().DOFade(1, 0.3f));
             s.Play().OnComplete(() => {
                 UnityCallAndroid.instance.RequestAdmob();

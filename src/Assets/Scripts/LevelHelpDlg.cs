@@ -246,7 +246,7 @@ public class LevelHelpDlg : MonoBehaviour
             rowLmt.SetActive(true);
             int count = con.rowBlkNum.Count;
             rowLmt.transform.Find("rowbg").GetComponent<RectTransform>().sizeDelta = new Vector2(blkFixWidth * count + boaderWidth * (count + 1), rowLmt.transform.Find("rowbg").GetComponent<RectTransform>().sizeDelta.y);
-            rowLmt.transform.Find("rowHelp").transform.localPosition = new Vector3((float)(160 + (con.rowBlkNum.Count - 2) * 40), 0, 0);
+            rowLmt.transform.Find("rowHelp").transform.localPosition = new Vector3(160 + (con.rowBlkNum.Count - 2) * 40, 0, 0);
             StringBuilder rowText = new StringBuilder();
             for (int i = 0; i < con.rowBlkNum.Count; i++)
             {

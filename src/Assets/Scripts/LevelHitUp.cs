@@ -5,7 +5,6 @@ using DG.Tweening;
 using System.Text;
 using UnityEngine.UI;
 using System.Linq;
-//LevelHitUp
 public class LevelHitUp : MonoBehaviour
 {
     public GameObject block;
@@ -164,7 +163,7 @@ public class LevelHitUp : MonoBehaviour
         if (Input.GetMouseButtonUp(0) && canClick)
         {
 
-            Collider2D col = Physics2D.OverlapPoint((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition));
+            Collider2D col = Physics2D.OverlapPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
             if (!col)
                 return;
             if (col.gameObject.tag == "Block")
@@ -176,7 +175,7 @@ public class LevelHitUp : MonoBehaviour
         {
             if (Input.GetMouseButtonDown(0) && canClick)
             {
-                Collider2D col = Physics2D.OverlapPoint((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition));
+                Collider2D col = Physics2D.OverlapPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
                 if (!col)
                 {
                 }
@@ -201,12 +200,12 @@ public class LevelHitUp : MonoBehaviour
         blockWidth = block.GetComponent<RectTransform>().rect.size.x;
         hpWidth = hpWidths[powerMax-3];
         hp.GetComponent<RectTransform>().sizeDelta = new Vector2(hpWidth, hp.GetComponent<RectTransform>().sizeDelta.y);
-        hpSpace = (hpBarRect.rect.size.x - hpWidth * powerMax) / 1f / (powerMax - 1);
+        hpSpace = (hpBarRect.rect.size.x - hpWidth * powerMax) / (powerMax - 1);
 
         blockSpace = (boardWidth - (blockWidth * boardSize)) / (boardSize + 1);
         for (int i = 0; i < boardSize; i++)
         {
-            referPoses.Add(new Vector3(((blockSpace + (blockWidth / 2) + ((blockSpace + blockWidth) * i)) - (boardWidth / 2)), -0, 0));
+            referPoses.Add(new Vector3(blockSpace + blockWidth / 2 + (blockSpace + blockWidth) * i - boardWidth / 2, 0, 0));
         }
         for (int i = 0; i < powerMax; i++)
         {
@@ -844,7 +843,7 @@ public class LevelHitUp : MonoBehaviour
 
             Sequence sq = DOTween.Sequence();
             SoundController.instance.PlayGifBox(SoundController.GifBox.box1, 1f);
-            moveblock.GetComponent<Block>().StartShine();
+            moveblock.StartShine();
             sq.Insert(1f, moveblock.transform.DOMove(moveTar.position, 0.5f));
             sq.Insert(1f, moveblock.transform.DOScale(0.47f, 0.5f));
             sq.OnComplete(() =>
@@ -1036,7 +1035,6 @@ public class LevelHitUp : MonoBehaviour
         for (int i = 0; i < blocks.Count; i++)
         {
             blocks[i].prop.gameObject.SetActive(false);
-            float t = 0.1f;
             blocks[i].s.Kill();
             blocks[i].transform.localRotation = Quaternion.Euler(0, 0, 0);
             blocks[i].prop.gameObject.SetActive(false);
@@ -1083,9 +1081,7 @@ public class LevelHitUp : MonoBehaviour
     public void PlaySmashParticle(int bidx)
     {
         sp = GameObject.Instantiate(smashP);
-       
-        Vector3 blockP = new Vector3();
-       
+
         Vector3 bp = board.transform.TransformPoint(blockPoses[bidx]);
 
         sp.transform.position = new Vector3(bp.x, bp.y - blockWidth/6/100, 89f);
@@ -1172,7 +1168,7 @@ public class LevelHitUp : MonoBehaviour
         for (int i = 0; i < dicbixs.Keys.Count; i++)
         {
             bixs.Add(dicbixs.Keys.ElementAt(i), dicbixs.Values.ElementAt(i));
-            blocks[bixs.Values.ElementAt(i)].GetComponent<Block>().StartShine();
+            blocks[bixs.Values.ElementAt(i)].StartShine();
         }
         SoundController.instance.PlayGifBox(SoundController.GifBox.box1, 1f);
         StartMovePlay();

@@ -42,8 +42,7 @@ public class LoadJsonData
     /// <returns></returns>
     public static string ReadStringInfo(string strPath)
     {
-        string strRead = Resources.Load(strPath).ToString();
-        return strRead;
+        return Resources.Load(strPath).ToString();
     }
 }
 public class Prop {

@@ -106,7 +106,7 @@ public class ScoreFunction : MonoBehaviour
             sd.TryGetValue<int>("historyCombo20", out historyCombo20);
 
 
-            SoundController.instance.UpdateSetting((result2 == true));
+            SoundController.instance.UpdateSetting(result2);
             ComboTxt5.text = historyCombo5.ToString();
             ComboTxt10.text = historyCombo10.ToString();
             ComboTxt15.text = historyCombo15.ToString();

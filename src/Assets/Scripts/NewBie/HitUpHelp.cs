@@ -73,8 +73,8 @@ public class HitUpHelp : MonoBehaviour
             for (int ix = 0; ix < boardHNum; ix++)
             {
                 blockPoses.Add(new Vector3(
-                    (float)(blockSpace + blockWidth / 2.0f + (blockSpace + blockWidth) * ix - boardWidth / 2.0f),
-                    (float)(blockSpace + blockWidth / 2.0f + (blockSpace + blockWidth) * iy - boardHeight / 2.0f),
+                    blockSpace + blockWidth / 2.0f + (blockSpace + blockWidth) * ix - boardWidth / 2.0f,
+                    blockSpace + blockWidth / 2.0f + (blockSpace + blockWidth) * iy - boardHeight / 2.0f,
                     0f));
             }
         }

@@ -78,8 +78,8 @@ public class HitUpProp : MonoBehaviour
             for (int ix = 0; ix < boardHNum; ix++)
             {
                 blockPoses.Add(new Vector3(
-                    (float)(blockSpace + blockWidth / 2.0f + (blockSpace + blockWidth) * ix - boardWidth / 2.0f),
-                    (float)(blockSpace + blockWidth / 2.0f + (blockSpace + blockWidth) * iy - boardHeight / 2.0f),
+                    blockSpace + blockWidth / 2.0f + (blockSpace + blockWidth) * ix - boardWidth / 2.0f,
+                    blockSpace + blockWidth / 2.0f + (blockSpace + blockWidth) * iy - boardHeight / 2.0f,
                     0f));
             }
         }
@@ -392,9 +392,7 @@ public class HitUpProp : MonoBehaviour
             if (blocks[i].blockValue > 1)
             {
                 blocks[i].prop.gameObject.SetActive(false);
-                float animSpd = 0.1f;
-
-                TweenExtensions.Kill(blocks[i].s, false);
+                blocks[i].s.Kill();
                 blocks[i].transform.localRotation = Quaternion.Euler(0,0,0);
                 blocks[i].prop.gameObject.SetActive(false);
             }
