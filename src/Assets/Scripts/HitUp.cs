@@ -385,7 +385,7 @@ public class HitUp : MonoBehaviour
 		List<Block> blks = new List<Block> ();
 		if (PropController.instance.Common ()) {
 			CleanBlock (bidx, bidx, bval + 1, checkedArr, blks);
-		} else if (PropController.instance.DesPropActve ()) {
+		} else if (PropController.instance.DesPropActive ()) {
 			CleanBlock (bidx, bidx, bval - 1, checkedArr, blks);
 
 		} else if (PropController.instance.Inc2PropActive ()) {
@@ -396,7 +396,7 @@ public class HitUp : MonoBehaviour
 			vipButton.GetComponent<Button> ().interactable = false;
 			menuBtn.GetComponent<Button> ().interactable = false;
 			blocks [bidx].RenderLayerUp ();
-			if (PropController.instance.DesPropActve () && blocks [bidx].blockValue > 1) {
+			if (PropController.instance.DesPropActive () && blocks [bidx].blockValue > 1) {
 				blocks [bidx].BlockValDown ();
 				PropController.instance.CsumDesProp ();
 				AddHp ();
@@ -422,7 +422,7 @@ public class HitUp : MonoBehaviour
 
 			});
 		} else {
-			if (PropController.instance.DesPropActve () && blocks [bidx].blockValue <= 1) {
+			if (PropController.instance.DesPropActive () && blocks [bidx].blockValue <= 1) {
 				SetClickEnable ();
 				SoundController.instance.PlayOther (SoundController.Others.hitfirst);
 				return;
@@ -440,7 +440,7 @@ public class HitUp : MonoBehaviour
 				blocks [bidx].gameObject.transform.DOScale (new Vector3 (0.7f, 0.7f, 1), 0.1f).OnComplete (delegate {
 					blocks [bidx].gameObject.transform.DOScale (new Vector3 (1f, 1f, 1), 0.1f);
 
-					if (PropController.instance.DesPropActve () && blocks [bidx].blockValue > 1) {
+					if (PropController.instance.DesPropActive () && blocks [bidx].blockValue > 1) {
 						blocks [bidx].BlockValDown ();
 						PropController.instance.CsumDesProp ();
 						SetClickEnable ();
@@ -575,19 +575,19 @@ public class HitUp : MonoBehaviour
 		blocks [bidx].movePath.Add (blocks [bidx].transform.position);
 
 		bs [bidx] = true;
-		int rowidx = bidx % boardSize;
-		int colidx = bidx / boardSize;
-		if (rowidx - 1 >= 0) {
-			CleanBlock (rowidx - 1 + colidx * boardSize, bidx, bval, bs, blks);
-		}
-		if (rowidx + 1 < boardSize) {
-			CleanBlock (rowidx + 1 + colidx * boardSize, bidx, bval, bs, blks);
-		}
+		int colidx = bidx % boardSize;
+		int rowidx = bidx / boardSize;
 		if (colidx - 1 >= 0) {
-			CleanBlock (rowidx + (colidx - 1) * boardSize, bidx, bval, bs, blks);
+			CleanBlock (colidx - 1 + rowidx * boardSize, bidx, bval, bs, blks);
 		}
 		if (colidx + 1 < boardSize) {
-			CleanBlock (rowidx + (colidx + 1) * boardSize, bidx, bval, bs, blks);
+			CleanBlock (colidx + 1 + rowidx * boardSize, bidx, bval, bs, blks);
+		}
+		if (rowidx - 1 >= 0) {
+			CleanBlock (colidx + (rowidx - 1) * boardSize, bidx, bval, bs, blks);
+		}
+		if (rowidx + 1 < boardSize) {
+			CleanBlock (colidx + (rowidx + 1) * boardSize, bidx, bval, bs, blks);
 		}
 	}
 

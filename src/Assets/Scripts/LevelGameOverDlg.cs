@@ -33,7 +33,7 @@ public class LevelGameOverDlg : MonoBehaviour
 
     public GameObject fireworksPS;
 
-    private GameObject firworkObj;
+    private GameObject fireworkObj;
 
     void Start()
     {
@@ -88,9 +88,9 @@ public class LevelGameOverDlg : MonoBehaviour
                 UnityCallAndroid.instance.AnalyticsEvent("interstitial", "level_finish", "ad_event");
             });
 
-            firworkObj = Instantiate(fireworksPS, transform);
-            firworkObj.transform.localScale = Vector3.one;
-            firworkObj.GetComponent<ParticleSystem>().Play();
+            fireworkObj = Instantiate(fireworksPS, transform);
+            fireworkObj.transform.localScale = Vector3.one;
+            fireworkObj.GetComponent<ParticleSystem>().Play();
 
             MyUtils.SetLevelUnlockValue(levelNum+1);
             Invoke("DestroySp",5);
@@ -124,7 +124,7 @@ public class LevelGameOverDlg : MonoBehaviour
     }
 
     void DestroySp() {
-        Destroy(firworkObj);
+        Destroy(fireworkObj);
     }
 
     private void OnDisable()

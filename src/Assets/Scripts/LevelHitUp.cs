@@ -348,15 +348,15 @@ public class LevelHitUp : MonoBehaviour
 
         int col = idx % boardSize;
         int row = idx / boardSize;
-        int upidx = row - 1 < 0 ? 0 : blocks[col + boardSize * (row - 1)].blockValue;
-        int leftidx = col - 1 < 0 ? 0 : blocks[col - 1 + boardSize * row].blockValue;
-        int rightidx = col + 1 >= boardSize || idx + 1 >= blocks.Count ? 0 : blocks[col + 1 + boardSize * row].blockValue;
+        int upVal = row - 1 < 0 ? 0 : blocks[col + boardSize * (row - 1)].blockValue;
+        int leftVal = col - 1 < 0 ? 0 : blocks[col - 1 + boardSize * row].blockValue;
+        int rightVal = col + 1 >= boardSize || idx + 1 >= blocks.Count ? 0 : blocks[col + 1 + boardSize * row].blockValue;
 
         List<int> vs = new List<int>();
         for (int i = 0; i < boardSize; i++)
         {
             int t = i + 1;
-            if (t != upidx && t != leftidx && t != rightidx)
+            if (t != upVal && t != leftVal && t != rightVal)
             {
                 vs.Add(t);
             }
@@ -449,7 +449,7 @@ public class LevelHitUp : MonoBehaviour
             CleanBlock(bidx, bidx, bval + 1, chk, blks);
 
         }
-        else if (PropController.instance.DesPropActve())
+        else if (PropController.instance.DesPropActive())
         {
             CleanBlock(bidx, bidx, bval - 1, chk, blks);
         }
@@ -465,7 +465,7 @@ public class LevelHitUp : MonoBehaviour
             vipButton.GetComponent<Button>().interactable = false;
             menuBtn.GetComponent<Button>().interactable = false;
             blocks[bidx].RenderLayerUp();
-            if (PropController.instance.DesPropActve())
+            if (PropController.instance.DesPropActive())
             {
                 if (blocks[bidx].blockValue > 1)
                 {
@@ -515,7 +515,7 @@ public class LevelHitUp : MonoBehaviour
         else
         {
             numNeedToMove = 0;
-            if (PropController.instance.DesPropActve())
+            if (PropController.instance.DesPropActive())
             {
                 if (blocks[bidx].blockValue <= 1)
                 {
@@ -545,7 +545,7 @@ public class LevelHitUp : MonoBehaviour
                 blocks[bidx].gameObject.transform.DOScale(new Vector3(0.7f, 0.7f, 1), 0.1f).OnComplete(() =>
                 {
                     blocks[bidx].gameObject.transform.DOScale(new Vector3(1, 1, 1), 0.1f);
-                    if (PropController.instance.DesPropActve() && blocks[bidx].blockValue > 1)
+                    if (PropController.instance.DesPropActive() && blocks[bidx].blockValue > 1)
                     {
                         blocks[bidx].BlockValDown();
                         blocks[bidx].isCombo = false;
@@ -715,46 +715,46 @@ public class LevelHitUp : MonoBehaviour
 
     void TidyBoard()
     {
-        List<int> unitioin = new List<int>();
+        List<int> emptyIdxs = new List<int>();
         numNeedToMove = 0;
         for (int x = 0; x < boardSize; x++)
         {
-            unitioin.Clear();
+            emptyIdxs.Clear();
             for (int y = 0; y < boardSize; y++)
             {
                 int idx = x + y * boardSize;
                 if (blocks[idx] == null)
                 {
-                    unitioin.Add(idx);
+                    emptyIdxs.Add(idx);
                     continue;
                 }
                 else
                 {
-                    if (unitioin.Count > 0)
+                    if (emptyIdxs.Count > 0)
                     {
                         blocks[idx].movePath.Clear();
-                        blocks[idx].movePath.Add(board.TransformPoint(blockPoses[unitioin[0]]));
+                        blocks[idx].movePath.Add(board.TransformPoint(blockPoses[emptyIdxs[0]]));
                         blocks[idx].TidyMove(OnTidyEnd);
-                        blocks[idx].Init(unitioin[0], null);
-                        blocks[unitioin[0]] = blocks[idx];
+                        blocks[idx].Init(emptyIdxs[0], null);
+                        blocks[emptyIdxs[0]] = blocks[idx];
                         blocks[idx] = null;
-                        unitioin.RemoveAt(0);
-                        unitioin.Add(idx);
+                        emptyIdxs.RemoveAt(0);
+                        emptyIdxs.Add(idx);
                         numNeedToMove++;
                     }
                 }
             }
 
-            for (int m = 0; m < unitioin.Count; m++)
+            for (int m = 0; m < emptyIdxs.Count; m++)
             {
                 GameObject b = GameObject.Instantiate(block, board);
-                int idx = unitioin[m];
+                int idx = emptyIdxs[m];
                 b.transform.localPosition = blockSpawners[x];
                 blocks[idx] = b.GetComponent<Block>();
                 blocks[idx].Init(idx, UnityEngine.Random.Range(1, boardSize + 1));
 
                 blocks[idx].movePath.Clear();
-                blocks[idx].movePath.Add(board.TransformPoint(blockPoses[unitioin[m]]));
+                blocks[idx].movePath.Add(board.TransformPoint(blockPoses[emptyIdxs[m]]));
                 blocks[idx].TidyMove(OnTidyEnd);
                 numNeedToMove++;
             }
@@ -1118,7 +1118,7 @@ public class LevelHitUp : MonoBehaviour
     /// </summary>
     public void UpdateCrown()
     {
-        int oldbestidx = bestBlockValue;
+        int oldBestValue = bestBlockValue;
         int maxidx = 0;
         for (int i = 0; i < blocks.Count; i++)
         {
@@ -1128,7 +1128,7 @@ public class LevelHitUp : MonoBehaviour
                 maxidx = i;
             }
         }
-        if (bestBlockValue > oldbestidx)
+        if (bestBlockValue > oldBestValue)
         {
             for (int i = 0; i < blocks.Count; i++)
             {

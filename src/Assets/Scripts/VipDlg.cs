@@ -73,7 +73,7 @@ public class VipDlg : MonoBehaviour
 
         float moveX;
         float xt = Random.Range(-width / 2 - 30, -width / 2 + 30);
-        float yx = Random.Range(width / 2 - 30, width / 2 + 30);
+        float xd = Random.Range(width / 2 - 30, width / 2 + 30);
         int j =  Random.Range(0, 2);
         if (j == 0)
         {
@@ -81,7 +81,7 @@ public class VipDlg : MonoBehaviour
         }
         else
         {
-            moveX = yx;
+            moveX = xd;
         }
         lightS.Add(target.transform.DOLocalMove(new Vector3(moveX, moveY, 0), time, false).SetEase(Ease.Linear).OnComplete(() =>
         {

@@ -98,7 +98,7 @@ public class config : MonoBehaviour
         colflag.Clear();
         checkParent = null;
         isTimeOut = false;
-        DetroyCheck();
+        DestroyCheck();
         this.callback = callback;
         gameObject.SetActive(true);
 
@@ -588,7 +588,7 @@ public class config : MonoBehaviour
     Vector3 checkPoi;
     Queue<Vector3> checkPois = new Queue<Vector3>(); // checkPoi of each pending AddSuccess
 
-    private void DetroyCheck()
+    private void DestroyCheck()
     {
         foreach (var item in checkObjs)
         {

@@ -201,7 +201,7 @@ public class PropController : MonoBehaviour {
     /// 对应道具被激活状态检查,和被选中道具被使用状态检查
     /// </summary>
     /// <returns></returns>
-    public bool DesPropActve()
+    public bool DesPropActive()
     {
         bool ret = false;
         if(curPMode == PropMode.Dec1Mode)

@@ -279,12 +279,12 @@ public class HitUpProp : MonoBehaviour
         List<int> spaceIdx = new List<int>();
         numNeedToMove = 0;
 
-        for (int vidx = 0; vidx < boardHNum; vidx++)
+        for (int idxH = 0; idxH < boardHNum; idxH++)
         {
             spaceIdx.Clear();
-            for (int vvidx = 0; vvidx < boardVNum; vvidx++)
+            for (int idxV = 0; idxV < boardVNum; idxV++)
             {
-                int bidx = vidx + vvidx * boardHNum;
+                int bidx = idxH + idxV * boardHNum;
                 if (blocks[bidx] == null) spaceIdx.Add(bidx);
                 else
                 {
@@ -310,7 +310,7 @@ public class HitUpProp : MonoBehaviour
             {
                 GameObject blk = UnityEngine.Object.Instantiate(block, board);
                 int idx = spaceIdx[i];
-                blk.transform.localPosition = blockSpawners[vidx];
+                blk.transform.localPosition = blockSpawners[idxH];
                 blk.GetComponent<Block>().moveTime = 1f;
                 blocks[idx] = blk.GetComponent<Block>();
                 blocks[idx].Init(idx, GetNewBlockValue());
