@@ -347,5 +347,4 @@ public class GameController : MonoBehaviour
     }
 
     public GameObject propParent;
-    private static TweenCallback ba;
 }
